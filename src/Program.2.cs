@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using FtSettingsConverter.Common;
-using FtSettingsConverter.Common.Helpers;
 
 namespace FtSettingsConverter
 {
