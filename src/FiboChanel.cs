@@ -58,8 +58,11 @@ namespace FtSettingsConverter
             int levels;
             if (Int32.TryParse(FiboLevelsCount, System.Globalization.NumberStyles.Any, null, out levels))
             {
-                var fiboLevel = Helper.GetFiboLevel(ref workLine);
-                this.FiboLevels.Add(fiboLevel);
+                for (int i = 0; i < levels; i++)
+                {
+                    var fiboLevel = Helper.GetFiboLevel(ref workLine);
+                    this.FiboLevels.Add(fiboLevel);
+                }
             }
 
 

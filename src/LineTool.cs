@@ -55,7 +55,6 @@ namespace FtSettingsConverter
 				Text = "";
 
 				Timeframes = matchCollection[matchCollection.Count - 1].Value.Replace(" ", ",");
-                workLine = workLine.Replace(Timeframes, "");
 				workLine = workLine.Replace("\"", "");
 				workLine = workLine.Replace("  ", " ");
 			}

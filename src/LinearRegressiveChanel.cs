@@ -28,8 +28,8 @@ namespace FtSettingsConverter
             ///Remove name and 'not visible' string
             workLine = workLine.Remove(0, descrIndex + 3);
             var lastInd = workLine.IndexOf('"');
-            Timeframes = workLine.Substring(0, lastInd + 3).Replace(" ", ",");
-            workLine = workLine.Remove(0, lastInd);
+            Timeframes = workLine.Substring(0, lastInd).Replace(" ", ",");
+            workLine = workLine.Remove(0, lastInd + 3);
             var descrEnd = workLine.IndexOf('"');
             Description = workLine.Substring(0, descrEnd);
             workLine = workLine.Remove(0, descrEnd + 2);

@@ -544,7 +544,7 @@ namespace FtSettingsConverter
                     else
                     {
                         // last item
-                        singleLevel = printLevels;
+                        singleLevel = printLevels.Replace(' ', ',');
                     }                    
 
                     sb.Append("{");
