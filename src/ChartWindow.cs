@@ -83,7 +83,7 @@ namespace FtSettingsConverter
             sw.WriteLine("      <Settings>");
             sw.WriteLine("        HorzMagnifier=" + this.WindowSettings.HorizontalBarsScale);
             sw.WriteLine("        VerticalScale=" + this.WindowSettings.VerticalBarsScale);
-            this.ColorScheme.WriteToFile(sw);
+            this.ColorScheme?.WriteToFile(sw);
 
             sw.WriteLine("        FixedGrid=" + this.WindowSettings.FixedGrid);
             sw.WriteLine("        GridSize=" + this.WindowSettings.GridSizePips);
@@ -130,7 +130,7 @@ namespace FtSettingsConverter
             sw.WriteLine("        </PaintTools>");
             if (c == "1")
             {
-                var Tf = this.TimeFrames.Find(t => t.Indicators.Count > 0);
+                var Tf = this.TimeFrames.Find(t => t.Indicators.Count > 0) ?? new Timeframe(this.WindowSettings.Timeframe);
                 sw.WriteLine("        <Template>");
                 sw.WriteLine("          tf=" + Tf.MinutesCount);
                 sw.WriteLine("          <ChartIndicators>");

@@ -35,7 +35,7 @@ namespace FtSettingsConverter
                     ChartWindows.Add(cw);
                 }
 
-                MatchCollection profitWindowMatches = Regex.Matches(fileContent, @"(?<=ProfitWindow\>).*?(?=\</ProfitWindow)", RegexOptions.Singleline);
+                MatchCollection profitWindowMatches = Regex.Matches(fileContent, @"(?<=\<ProfitWindow\>).*?(?=\</ProfitWindow)", RegexOptions.Singleline);
                 foreach (Match m in profitWindowMatches)
                 {
                     string line = m.Value.Trim(new char[] { '\r', '\n', ' ' });
@@ -59,7 +59,8 @@ namespace FtSettingsConverter
             {
                 sb.Append(this.Timeframes[i] + ",");
             }
-            sb.Append(this.Timeframes[this.Timeframes.Count - 1]);
+            if (this.Timeframes.Count > 0)
+                sb.Append(this.Timeframes[this.Timeframes.Count - 1]);
             return sb.ToString();
         }
 

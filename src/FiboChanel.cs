@@ -98,7 +98,7 @@ namespace FtSettingsConverter
             sw.WriteLine("            FillStyle=0,00FF0000");
             sw.WriteLine("            FontStyle=Arial,0,9,00FFFFFF");
             sw.WriteLine("            Description=");
-            sw.WriteLine("            Levels=" + GetFiboLevelsString());
+            sw.WriteLine("            Levels={" + GetFiboLevelsString() + "}");
             sw.WriteLine("            Rays=" + LineAsRay);
             sw.WriteLine("          </PaintTool>");
         }

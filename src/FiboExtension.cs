@@ -115,7 +115,7 @@ namespace FtSettingsConverter
             sw.WriteLine("            FillStyle=0,00FF0000");
             sw.WriteLine("            FontStyle=Arial,0,9,00FFFFFF");
             sw.WriteLine("            Description=");
-            sw.WriteLine("            Levels=" + GetFiboLevelsString());
+            sw.WriteLine("            Levels={" + GetFiboLevelsString() + "}");
             sw.WriteLine("            ClosedEnds=" + ClosedLineEnds);
             sw.WriteLine("            ExtraPixels=" + ExtraPixels);
             sw.WriteLine("            ShowPrice=" + ShowPrices);
@@ -147,7 +147,7 @@ namespace FtSettingsConverter
                 builder.Append("{");
                 builder.AppendFormat("{0} {1} {2} {3} {4}",
                     fiboLvl.LeverVal, fiboLvl.LevelText,
-                    fiboLvl.Color,
+                    Helper.GetColor(fiboLvl.Color),
                     fiboLvl.LineStyle, fiboLvl.LineWidth
                 );
                 builder.Append("}");

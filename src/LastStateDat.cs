@@ -132,7 +132,7 @@ namespace FtSettingsConverter
                     {
                         if (line.ToLower().Contains("openposlistsize"))
                         {
-                            OpenPosListSize = line;
+                            OpenPosListSize = GetValueAfterEqualSign(line);
                             _isOpenPosList = true;
                         }
 
@@ -166,7 +166,7 @@ namespace FtSettingsConverter
                             currItem.MinEquity = Helper.GetOneEntity(ref currentLine);
                             currentLine = currentLine.Remove(0, currentLine.IndexOf('"') + 1);
                             int index = currentLine.IndexOf('"');
-                            currItem.Comment = currentLine.Substring(0, index);
+                            currItem.Comment = index == -1 ? "" : currentLine.Substring(0, index);
                             currentLine = currentLine.Remove(0, index + 1);
                             currItem.MagicNumber = currentLine.Trim();
 

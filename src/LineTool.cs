@@ -48,10 +48,8 @@ namespace FtSettingsConverter
             if (matchCollection.Count > 0)
             {
                 Name = matchCollection[0].Value;
-                workLine = workLine.Replace(Name, "");
                 Description = matchCollection[2].Value;
-                if (!string.IsNullOrEmpty(Description))
-                    workLine = workLine.Replace(Description, "");
+                workLine = workLine.Remove(0, matchCollection[2].Index + matchCollection[2].Length + 1);
 				Text = "";
 
 				Timeframes = matchCollection[matchCollection.Count - 1].Value.Replace(" ", ",");

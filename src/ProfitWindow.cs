@@ -35,7 +35,8 @@ namespace FtSettingsConverter
             sw.WriteLine("      <Settings>");
             sw.WriteLine("        HorzMagnifier=8");
             sw.WriteLine("        VerticalScale=1.00");
-            sw.WriteLine("        ColorScheme=" + this.ProfitWindowColorScheme.ToString());
+            if (this.ProfitWindowColorScheme != null)
+                sw.WriteLine("        ColorScheme=" + this.ProfitWindowColorScheme.ToString());
             sw.WriteLine("        FixedGrid=" + "0");
             sw.WriteLine("        GridSize=" + "20");
             sw.WriteLine("        Timeframe=" + "1");

@@ -55,10 +55,10 @@ namespace FtSettingsConverter
         private ToolType GetToolType(string toolTypeSting)
         {
             if (toolTypeSting.ToLower() == "tool_rectangle")
-                return ToolType.obj_AndrewsPitchfork;
+                return ToolType.obj_Rectangle;
 
             if (toolTypeSting.ToLower() == "tool_ellipse")
-                return ToolType.obj_AndrewsPitchfork;
+                return ToolType.obj_Ellipse;
 
             return ToolType.obj_Unknown;
         }

@@ -12,6 +12,8 @@ namespace FtSettingsConverter
         obj_Ray = 4,
         obj_PolyLine = 5,
         obj_AndrewsPitchfork = 10,
-        obj_Text = 11
+        obj_Text = 11,
+        obj_Rectangle = 13,
+        obj_Ellipse = 14
     }
 }

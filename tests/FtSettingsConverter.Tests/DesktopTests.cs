@@ -54,6 +54,27 @@ namespace FtSettingsConverter.Tests
             TestFiles.AssertHasLines(lines, "bounds=0 0 300 200", "ColorScheme=00FFFFFF,00000000,00C0C0C0,0000FF00,0000FF00,00000000,00FFFFFF,0032CD32,00008000,000000FF,0000FFFF,000000FF,000000FF,0000FFFF,0000FF00,000000FF,008B3D48,008B3D48,00FF0000,00808080");
         }
 
+        [Fact]
+        public void WindowsWithoutColorsOrIndicatorsAreWritten()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, string.Join("\r\n", "<ChartWindow>", "GBPUSD", "10 10 500 400", "3 1.00 0 20 1 2 1 1 1 0.20 0 1 0 1 1 0 1 0 0 0",
+                "RangeBars 10", "<PaintTools>", "</PaintTools>", "<timeframes>", "Default", "<Timeframe>", "1", "<ChartIndicators>", "</ChartIndicators>",
+                "</Timeframe>", "</timeframes>", "</ChartWindow>", "<ProfitWindow>", "0 0 300 200", "<ColorScheme>", "1", "2", "3", "4", "5", "6", "7",
+                "</ColorScheme>", "</ProfitWindow>", "<ProfitWindow>", "300 0 600 200", "</ProfitWindow>"));
+            var desktop = new DesktopDat(file);
+
+            var lines = TestFiles.Lines(sw =>
+            {
+                desktop.ChartWindows[0].WriteWindow(sw, "0", Indicators(), "0");
+                desktop.ProfitWindows.ForEach(w => w.WriteWindow(sw));
+            });
+
+            Assert.Equal(new[] { "0 0 300 200", "300 0 600 200" }, desktop.ProfitWindows.ConvertAll(w => w.Coord));
+            TestFiles.AssertHasLines(lines, "<Template>", "tf=1", "bounds=300 0 600 200");
+            Assert.Single(lines, l => l.StartsWith("ColorScheme="));
+        }
+
         [Theory]
         [InlineData("4", false, "5")]
         [InlineData("16", false, "16")]

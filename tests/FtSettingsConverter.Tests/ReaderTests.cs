@@ -23,6 +23,16 @@ namespace FtSettingsConverter.Tests
         }
 
         [Fact]
+        public void PositionWithoutCommentIsRead()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllLines(file, Enumerable.Repeat("x=0", 10).Concat(new[] { "#1 2012.11.12 00:00 buy 0.10 EURUSD 1.3702 1.3602 1.3802 2012.11.13 05:57 1.3800 -15.16 140.0 98.0 1.0000 10200 10100" }));
+
+            var history = Assert.Single(new LastStateDat(file).HistoryList);
+            Assert.Equal(new[] { "10100", "", "" }, new[] { history.MinEquity, history.Comment, history.MagicNumber });
+        }
+
+        [Fact]
         public void MissingLastStateGivesEmptyLists()
         {
             var state = new LastStateDat(Path.Combine(TestFiles.Ft2, "data", "NoSuch.dat"));
