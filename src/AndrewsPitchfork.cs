@@ -18,10 +18,10 @@ namespace FtSettingsConverter
 
             Lines = new List<AndrewsPitchforkLine>();
             var workLine = line.Remove(0, line.IndexOf(' ') + 2);
-            var descrIndex = workLine.IndexOf('"');
-            Name = workLine.Substring(0, descrIndex);
+            var nameEndIndex = workLine.IndexOf('"');
+            Name = workLine.Substring(0, nameEndIndex);
             ///Remove name and 'not visible' string
-            workLine = workLine.Remove(0, descrIndex + 3);
+            workLine = workLine.Remove(0, nameEndIndex + 3);
             var lastInd = workLine.IndexOf('"');
             Description = workLine.Substring(0, lastInd);
             workLine = workLine.Remove(0, lastInd + 2);
@@ -104,12 +104,12 @@ namespace FtSettingsConverter
 
         private AndrewsPitchforkLine GetAndrewsPitchforkLine(ref string workLine)
         {
-            var dateNum = Helper.GetIndexOfNth(workLine, ' ', 13);
-            var sameLine = workLine.Substring(0, dateNum);
-            workLine = workLine.Remove(0, dateNum);
+            var lineEndIndex = Helper.GetIndexOfNth(workLine, ' ', 13);
+            var lineText = workLine.Substring(0, lineEndIndex);
+            workLine = workLine.Remove(0, lineEndIndex);
             workLine = workLine.Remove(0, workLine.IndexOf(' ') + 1);
 
-            var ap = new AndrewsPitchforkLine(ref sameLine);
+            var ap = new AndrewsPitchforkLine(ref lineText);
             return ap;
         }
     }

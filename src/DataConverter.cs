@@ -74,16 +74,16 @@ namespace FtSettingsConverter
 
         void LoadSymolDataList()
         {
-            var ft2EditModeFolder = Path.Combine(_ft2Folder, @"data\EditMode\SymbolList.dat");
+            var symbolListFile = Path.Combine(_ft2Folder, @"data\EditMode\SymbolList.dat");
 
-            if (!File.Exists(ft2EditModeFolder))
+            if (!File.Exists(symbolListFile))
             {
                 throw new Exception("Could not found symbols information");
             }
 
             this.SymbolsDataList.Clear();
             string strLine = string.Empty;
-            using (StreamReader vStreamReader = new StreamReader(ft2EditModeFolder))
+            using (StreamReader vStreamReader = new StreamReader(symbolListFile))
             {
 
                 while ((strLine = vStreamReader.ReadLine()) != null)
@@ -148,7 +148,7 @@ namespace FtSettingsConverter
             else
             {
                 var fttick = TicksFilesToConvert[0];
-                fttick.TicksConvertingComplete += fff_TicksConvertingComplete;
+                fttick.TicksConvertingComplete += TicksFile_TicksConvertingComplete;
                 fttick.ConvertTicks();
             }
         }
@@ -197,7 +197,7 @@ namespace FtSettingsConverter
             }
         }
 
-        void fff_TicksConvertingComplete()
+        void TicksFile_TicksConvertingComplete()
         {
             TicksFilesToConvert.RemoveAt(0);
             ConvertNextTickFile();
@@ -229,9 +229,9 @@ namespace FtSettingsConverter
                         Directory.CreateDirectory(ft3SymbolFolder);
                     }
 
-                    var destinationTickFile = Path.Combine(ft3SymbolFolder, "bars.dat");
+                    var destinationBarsFile = Path.Combine(ft3SymbolFolder, "bars.dat");
 
-                    File.Copy(minuteFile, destinationTickFile, true);
+                    File.Copy(minuteFile, destinationBarsFile, true);
                     copiedFiles++;
                     ProgressState = (int)Math.Ceiling(copiedFiles * 1.0 / filesToCopy * 100.0);
                 }
@@ -349,23 +349,23 @@ namespace FtSettingsConverter
 
             public void ConvertTicks()
             {
-                DataConverter.Convert(Ft2TicksFile, Ft3TicksFile, new ProgressCallback(ProgressDelegateddddd));
+                DataConverter.Convert(Ft2TicksFile, Ft3TicksFile, new ProgressCallback(ProgressDelegate));
 
             }
 
             public int ConvertingProgress { get; private set; }
 
-            void ProgressDelegateddddd(int progress)
+            void ProgressDelegate(int progress)
             {
                 this.ConvertingProgress = progress;
                 if (progress > 99)
                 {
-                    OnTicksConvertingComplete1();
+                    OnTicksConvertingComplete();
                 }
             }
 
             public event Utils.EmptyDelegate TicksConvertingComplete;
-            protected virtual void OnTicksConvertingComplete1()
+            protected virtual void OnTicksConvertingComplete()
             {
                 var handler = TicksConvertingComplete;
                 if (handler != null)

@@ -39,8 +39,8 @@ namespace FtSettingsConverter
                 foreach (Match m in profitWindowMatches)
                 {
                     string line = m.Value.Trim(new char[] { '\r', '\n', ' ' });
-                    ProfitWindow cw = new ProfitWindow(line);
-                    ProfitWindows.Add(cw);
+                    ProfitWindow pw = new ProfitWindow(line);
+                    ProfitWindows.Add(pw);
                 }
 
                 Match settings = Regex.Match(fileContent, @"(?<=Settings\>).*?(?=\</Settings)", RegexOptions.Singleline);

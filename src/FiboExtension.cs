@@ -31,10 +31,10 @@ namespace FtSettingsConverter
             FiboLevels = new List<FiboLevel>();
             ToolType = ToolType.obj_TrendLine;
             var workLine = line.Remove(0, line.IndexOf(' ') + 2);
-            var descrIndex = workLine.IndexOf('"');
-            Name = workLine.Substring(0, descrIndex);
+            var nameEndIndex = workLine.IndexOf('"');
+            Name = workLine.Substring(0, nameEndIndex);
             ///Remove name and 'not visible' string
-            workLine = workLine.Remove(0, descrIndex + 3);
+            workLine = workLine.Remove(0, nameEndIndex + 3);
             var lastInd = workLine.IndexOf('"');
             Timeframes = workLine.Substring(0, lastInd).Replace(" ", ",");
             workLine = workLine.Remove(0, lastInd + 2);
@@ -146,7 +146,7 @@ namespace FtSettingsConverter
             {
                 builder.Append("{");
                 builder.AppendFormat("{0} {1} {2} {3} {4}",
-                    fiboLvl.LeverVal, fiboLvl.LevelText,
+                    fiboLvl.LevelValue, fiboLvl.LevelText,
                     Helper.GetColor(fiboLvl.Color),
                     fiboLvl.LineStyle, fiboLvl.LineWidth
                 );

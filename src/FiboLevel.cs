@@ -2,7 +2,7 @@ namespace FtSettingsConverter
 {
     public class FiboLevel
     {
-        public string LeverVal {get;set;}
+        public string LevelValue {get;set;}
         public string LevelText { get; set; }
         public string Color {get;set;}
         public string LineStyle {get;set;}
@@ -11,7 +11,7 @@ namespace FtSettingsConverter
         public FiboLevel(string line)
         {
             string workLine= line;
-            LeverVal = Helper.GetOneEntity(ref workLine);
+            LevelValue = Helper.GetOneEntity(ref workLine);
             LevelText = Helper.GetOneEntity(ref workLine);
             Color = Helper.GetOneEntity(ref workLine);
             LineStyle = Helper.GetOneEntity(ref workLine);

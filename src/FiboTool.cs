@@ -30,10 +30,10 @@ namespace FtSettingsConverter
 
         protected void ParseString(ref string workLine)
         {
-            var descrIndex = workLine.IndexOf('"');
-            Name = workLine.Substring(0, descrIndex);
+            var nameEndIndex = workLine.IndexOf('"');
+            Name = workLine.Substring(0, nameEndIndex);
             ///Remove name and 'not visible' string
-            workLine = workLine.Remove(0, descrIndex + 3);
+            workLine = workLine.Remove(0, nameEndIndex + 3);
             var lastInd = workLine.IndexOf('"');
             Description = workLine.Substring(0, lastInd);
             workLine = workLine.Remove(0, lastInd + 2);
@@ -91,7 +91,7 @@ namespace FtSettingsConverter
                 builder.Append("{");
                 var color = Helper.GetColor(fiboLvl.Color);
                 builder.AppendFormat("{0} {1} {2} {3} {4}",
-                    fiboLvl.LeverVal, fiboLvl.LevelText, 
+                    fiboLvl.LevelValue, fiboLvl.LevelText, 
                     color,
                     fiboLvl.LineStyle, fiboLvl.LineWidth
                 );

@@ -24,7 +24,7 @@ namespace FtSettingsConverter
             ClientSize = new Size(520, 220);
 
             _ft2FolderTextBox = AddFolderRow(t["Forex Tester 2 folder:"], 12, "");
-            _ft3FolderTextBox = AddFolderRow(t["Forex Tester 3 folder:"], 62, Utils.Ft4Path);
+            _ft3FolderTextBox = AddFolderRow(t["Forex Tester 3 folder:"], 62, Utils.Ft3Path);
             _minutesCheckBox = new CheckBox { Text = t["Convert 1-minute data"], Checked = true, Location = new Point(12, 110), AutoSize = true };
             _ticksCheckBox = new CheckBox { Text = t["Convert tick data"], Location = new Point(270, 110), AutoSize = true };
             _convertButton = new Button { Text = t["Convert"], Location = new Point(12, 140), Width = 150 };

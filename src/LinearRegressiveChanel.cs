@@ -23,10 +23,10 @@ namespace FtSettingsConverter
             ToolType = ToolType.obj_TrendLine;
 
             var workLine = line.Remove(0, line.IndexOf(' ') + 2);
-            var descrIndex = workLine.IndexOf('"');
-            Name = workLine.Substring(0, descrIndex);
+            var nameEndIndex = workLine.IndexOf('"');
+            Name = workLine.Substring(0, nameEndIndex);
             ///Remove name and 'not visible' string
-            workLine = workLine.Remove(0, descrIndex + 3);
+            workLine = workLine.Remove(0, nameEndIndex + 3);
             var lastInd = workLine.IndexOf('"');
             Timeframes = workLine.Substring(0, lastInd).Replace(" ", ",");
             workLine = workLine.Remove(0, lastInd + 3);

@@ -17,11 +17,11 @@ namespace FtSettingsConverter
             int lastIndexSymbol = workLine.IndexOf('"');
             Name = workLine.Substring(0, lastIndexSymbol).Replace("Poly line", "Polyline");
             workLine = workLine.Remove(0, lastIndexSymbol + 3);
-            var replay3Index = workLine.IndexOf('"');
-            Timeframes = workLine.Substring(0, replay3Index).Replace(" ", ",");
-            var replay4Index = workLine.IndexOf("\"", replay3Index + 3, System.StringComparison.Ordinal);
+            var timeframesEndIndex = workLine.IndexOf('"');
+            Timeframes = workLine.Substring(0, timeframesEndIndex).Replace(" ", ",");
+            var descriptionEndIndex = workLine.IndexOf("\"", timeframesEndIndex + 3, System.StringComparison.Ordinal);
 
-            workLine = workLine.Remove(0, replay4Index + 1).TrimStart();
+            workLine = workLine.Remove(0, descriptionEndIndex + 1).TrimStart();
             var linesArray = workLine.Split('|');
             foreach (var currLine in linesArray)
             {

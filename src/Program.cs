@@ -13,7 +13,7 @@ namespace FtSettingsConverter
         static void Main(string[] args)
         {
 
-            Utils.Ft4Path = Application.StartupPath;
+            Utils.Ft3Path = Application.StartupPath;
 
             var language = 0;
             if (args.Length > 0)

@@ -23,8 +23,8 @@ namespace FtSettingsConverter {
 				var allText = sr.ReadToEnd();
 				Currency = Helper.GetOneEntityBeforeNewLine(ref allText);
 				Coord = Helper.GetOneEntityBeforeNewLine(ref allText);
-				var templateRaw = Helper.GetOneEntityBeforeNewLine(ref allText);
-				WindowSettings = new WindowSettings(templateRaw, false);
+				var windowSettingsRaw = Helper.GetOneEntityBeforeNewLine(ref allText);
+				WindowSettings = new WindowSettings(windowSettingsRaw, false);
 				WindowType = Helper.GetOneEntityBeforeNewLine(ref allText);
 				Helper.GetOneEntityBeforeNewLine(ref allText);
 
@@ -37,14 +37,14 @@ namespace FtSettingsConverter {
 				Helper.GetOneEntityBeforeNewLine(ref allText);
 				Helper.GetOneEntityBeforeNewLine(ref allText);
 
-				var graphicToolsRaw = allText.IndexOf("</PaintTools>", StringComparison.Ordinal);
-				var graphicsToolsText = allText.Substring(0, graphicToolsRaw);
-				allText = allText.Remove(0, graphicToolsRaw);
+				var graphicToolsEndId = allText.IndexOf("</PaintTools>", StringComparison.Ordinal);
+				var graphicsToolsText = allText.Substring(0, graphicToolsEndId);
+				allText = allText.Remove(0, graphicToolsEndId);
 
 				Helper.GetOneEntityBeforeNewLine(ref allText);
 
-				var splitrators = new[] {'\n'};
-				var graphicToolsLines = graphicsToolsText.Split(splitrators);
+				var separators = new[] {'\n'};
+				var graphicToolsLines = graphicsToolsText.Split(separators);
 				foreach (var line in graphicToolsLines) {
 					var graphicTool = Helper.GetGraphicTool(line);
 					if (graphicTool != null) {

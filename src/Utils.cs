@@ -1,6 +1,6 @@
 namespace FtSettingsConverter {
     internal static class Utils {
-        public static string Ft4Path { get; set; }
+        public static string Ft3Path { get; set; }
 
         public delegate void MessageDelegate(string message);
 
