@@ -109,8 +109,7 @@ namespace FtSettingsConverter
             workLine = workLine.Remove(0, lineEndIndex);
             workLine = workLine.Remove(0, workLine.IndexOf(' ') + 1);
 
-            var ap = new AndrewsPitchforkLine(ref lineText);
-            return ap;
+            return new AndrewsPitchforkLine(ref lineText);
         }
     }
 

@@ -58,7 +58,7 @@ namespace FtSettingsConverter
             if (timeframe.Success)
             {
                 string timeframesInfo = timeframe.Value.Trim(new char[] { '\r', '\n', ' ' });
-                string templ = Helper.GetOneEntityBeforeNewLine(ref timeframesInfo);
+                Helper.GetOneEntityBeforeNewLine(ref timeframesInfo);
                 MatchCollection timeframes = Regex.Matches(timeframesInfo, @"(?<=\<Timeframe\>).*?(?=\</Timeframe\>)", RegexOptions.Singleline);
                 foreach (Match m in timeframes)
                 {

@@ -155,7 +155,6 @@ namespace FtSettingsConverter
 
         void ConvertTickFile(string ft2TicksFile, string ft3TicksFile)
         {
-            ProgressCallback del = new ProgressCallback(progressDelegate);
             Convert(ft2TicksFile, ft3TicksFile, null);
 
         }
@@ -258,19 +257,19 @@ namespace FtSettingsConverter
                 string res = "";
                 if (parameterValue is string)
                 {
-                    res = string.Format("{0}={1}", parameterName, (string)parameterValue);
+                    res = string.Format("{0}={1}", parameterName, parameterValue);
                 }
                 else if (parameterValue is int)
                 {
-                    res = string.Format("{0}={1}", parameterName, (int)parameterValue);
+                    res = string.Format("{0}={1}", parameterName, parameterValue);
                 }
                 else if (parameterValue is double)
                 {
-                    res = string.Format("{0}={1:0.5}", parameterName, ((double)parameterValue));
+                    res = string.Format("{0}={1:0.5}", parameterName, parameterValue);
                 }
                 else if (parameterValue is Decimal)
                 {
-                    res = string.Format("{0}={1:0.2}", parameterName, ((decimal)parameterValue));
+                    res = string.Format("{0}={1:0.2}", parameterName, parameterValue);
                 }
                 else
                 {

@@ -429,9 +429,7 @@ namespace FtSettingsConverter
             string printableLine = line.Trim(new char[] { '\r', '\n', ' ' });
             string infoLine = Helper.GetOneEntityBeforeNewLine(ref printableLine);
 
-            string libName = Helper.GetOneEntity(ref infoLine);
-
-            this.LibName = libName;
+            this.LibName = Helper.GetOneEntity(ref infoLine);
 
             int separatorIndex = infoLine.IndexOf("\"", 1); // 0-е вхождение, которые могут встречаться – оно для пакета. Имеет следующий вид: ":Examples/MACD.ex4". Поэтому будем искать начиная со второго символа.
             string shortLibName = infoLine.Substring(0, separatorIndex + 1);
@@ -443,11 +441,9 @@ namespace FtSettingsConverter
             string nameAndParametersLine = Helper.GetOneEntityBeforeNewLine(ref printableLine);
             string shortIndicatorName = Helper.GetOneEntity(ref nameAndParametersLine);
 
-            string shortName = shortIndicatorName.Trim(new char[] { '"', ' ' });
-            this.ShortIndicatorName = shortName;
+            this.ShortIndicatorName = shortIndicatorName.Trim(new char[] { '"', ' ' });
 
-            string indicatorParameters = nameAndParametersLine.Trim();
-            this.Params = indicatorParameters;
+            this.Params = nameAndParametersLine.Trim();
 
             this.OscWindowHeight = Helper.GetOneEntityBeforeNewLine(ref printableLine);
             this.Levels = Helper.GetOneEntityBeforeNewLine(ref printableLine);

@@ -131,10 +131,9 @@ namespace FtSettingsConverter
 
         protected override string GetPointsString()
         {
-            var builder = "{" + Date1 + "," + Price1 + "}" +
+            return "{" + Date1 + "," + Price1 + "}" +
                 "{" + Date2 + "," + Price2 + "}" +
                 "{" + Date3 + "," + Price3 + "}";
-            return builder;
         }
 
         #endregion

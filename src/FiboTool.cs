@@ -7,9 +7,6 @@ namespace FtSettingsConverter
 {
     public class FiboTool : GraphicTool
     {
-        #region Fields
-        #endregion
-
         public string Description { get; set; }
         public string Point1Date { get; set; }
         public string Point1Price { get; set; }
@@ -109,9 +106,8 @@ namespace FtSettingsConverter
 
         protected override string GetPointsString()
         {
-            var builder = "{" + Point1Date + "," + Point1Price + "}" +
+            return "{" + Point1Date + "," + Point1Price + "}" +
                 "{" + Point2Date + "," + Point2Price + "}";
-            return builder;
         }
 
         #endregion

@@ -41,7 +41,7 @@ namespace FtSettingsConverter
             {
                 if (part.Length == 0)
                     continue;
-                sb.Append((char.ToUpper(part[0]) + part.Substring(1, part.Length - 1) + " "));
+                sb.Append(char.ToUpper(part[0]) + part.Substring(1, part.Length - 1) + " ");
             }
             Name = sb.ToString().Trim();
         }
@@ -58,8 +58,7 @@ namespace FtSettingsConverter
 
         protected MatchCollection GetStringsCollection(string line)
         {
-            MatchCollection result = Regex.Matches(line, "(?<=\\\").*?(?=\\\")");
-            return result;
+            return Regex.Matches(line, "(?<=\\\").*?(?=\\\")");
         }
     }
 }

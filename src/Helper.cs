@@ -6,8 +6,7 @@ namespace FtSettingsConverter
     {
         public static LineType GetLineTypeByText(string type)
         {
-            var lineTypeInt = int.Parse(type);
-            return (LineType)lineTypeInt;
+            return (LineType)int.Parse(type);
         }
 
         public static ToolType GetToolTypeByString(string type)
@@ -115,8 +114,7 @@ namespace FtSettingsConverter
             try
             {
                 GraphicTool currLine = null;
-                string trimChars = "\r" + ' ';
-                var str = tool.Trim(trimChars.ToCharArray());
+                var str = tool.Trim('\r', ' ');
                 var spaceIndex = str.IndexOf(' ');
                 if (spaceIndex == -1)
                 {

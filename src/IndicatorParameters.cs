@@ -39,8 +39,7 @@ namespace FtSettingsConverter
         private string GetName()
         {
             var namePtr = GetIndicatorName(_filePath);
-            var result = Marshal.PtrToStringUni(namePtr);
-            return result;
+            return Marshal.PtrToStringUni(namePtr);
         }
 
         public List<string> ParametersList

@@ -93,9 +93,8 @@ namespace FtSettingsConverter
 
         protected override string GetPointsString()
         {
-            var builder = "{" + StartDate + "," + StartPrice + "}" +
+            return "{" + StartDate + "," + StartPrice + "}" +
                 "{" + EndDate + "," + EndPrice + "}";
-            return builder;
         }
 
         #endregion

@@ -123,7 +123,7 @@ namespace FtSettingsConverter {
 
 	    private string GetChartCaption() {
             var sb = new StringBuilder();
-            sb.Append((Currency));
+            sb.Append(Currency);
 	        sb.Append(", ");
             int tf;
             if (Int32.TryParse(WindowSettings.Timeframe, NumberStyles.Any, null, out tf)) {

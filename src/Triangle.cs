@@ -2,9 +2,6 @@ namespace FtSettingsConverter
 {
     public class Triangle : GraphicTool
     {
-        #region Fields
-        #endregion
-
         public string Point1Date { get; set; }
         public string Point1Price { get; set; }
         public string Point2Date { get; set; }
@@ -73,10 +70,9 @@ namespace FtSettingsConverter
 
         protected override string GetPointsString()
         {
-            var builder = "{" + Point1Date + "," + Point1Price + "}" +
+            return "{" + Point1Date + "," + Point1Price + "}" +
                 "{" + Point2Date + "," + Point2Price + "}" +
                 "{" + Point3Date + "," + Point3Price + "}";
-            return builder;
         }
 
         #endregion
